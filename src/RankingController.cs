@@ -7,7 +7,7 @@ using System.Xml.Linq;
 public class RankingController : Singleton<RankingController> {
 
     private string IK = "YOUR_API_KEY";
-    private string static_host_url = "http://ranking-server.example/";
+    public string static_host_url = "http://ranking-server.example/";
     private string dynamic_host_url = string.Empty;
 
     private RankingController() {
