@@ -50,6 +50,8 @@ static class Scene
         foreach (MonoBehaviour behaviour in new MonoBehaviour[] { game, Interface, Audio, levelPool, ranking, character })
             Fill(behaviour);
         Interface.layoutEndGame.dicasXml = Resources.Load("dicas") as TextAsset;
+        // Each number of the countdown shows for a second: half a second in, half a second out.
+        Interface.layoutGame.countdownTweener.duration = 0.5f;
         Interface.layoutGame.countdownTweener.onFinished.Add(new EventDelegate(Interface.layoutGame.CountdownTweener_Callback));
     }
 

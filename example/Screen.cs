@@ -1,7 +1,9 @@
 // Prints what the screen shows: the layout, the runner, the current layout's widgets, the music.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 static class Screen
 {
@@ -15,8 +17,9 @@ static class Screen
             + ", position " + runner.transform.position + ", " + (runner.IsDead() ? "dead" : "alive")
             + ", animation " + Scene.Player.GetComponent<Animation>().playing + ", character " + team.GetCurrentCharacter()
             + ", shirt " + Scene.Player.GetComponent<Renderer>().material.mainTexture?.name);
+        Ahead(runner);
         MonoBehaviour layout = LayoutOf(ui, ui.GetCurrentLayout());
-        if (layout != null) Widgets(layout.transform, "  ");
+        if (layout != null) Widgets(layout.transform);
         Camera main = GameObject.FindWithTag("MainCamera").camera, clipping = GameObject.FindWithTag("Tag_ClippingCamera").camera;
         Console.WriteLine("quality: level " + QualitySettings.GetQualityLevel() + ", cameras " + main.renderingPath + " " + main.farClipPlane
             + " / " + clipping.renderingPath + " " + clipping.farClipPlane + ", time scale " + Time.timeScale.ToString("0.##"));
@@ -25,6 +28,22 @@ static class Screen
         AudioSource.playedAtPoint.Clear();
         Console.WriteLine();
     }
+
+    // The pooled objects out on the track, and each one within 40 units in front of the runner: how far
+    // ahead and how far to the right.
+    static void Ahead(CharController runner)
+    {
+        Vector3 forward = Quaternion.Euler(0f, 90f * (int)runner.GetCurrentLevelDirection(), 0f) * Vector3.forward;
+        Vector3 right = new Vector3(forward.z, 0f, -forward.x);
+        PoolObject[] track = Object.FindObjectsOfType(typeof(PoolObject)).Cast<PoolObject>().ToArray();
+        var seen = track.Select(p => (p.poolType.ToString(), p.transform.position))
+            .Concat(Singleton<LevelPoolController>.Instance.specialPickups.Where(s => s.activeSelf).Select(s => (s.name, s.transform.position)))
+            .Select(o => (name: o.Item1, along: Dot(o.Item2 - runner.transform.position, forward), across: Dot(o.Item2 - runner.transform.position, right)))
+            .Where(o => o.along > -1f && o.along < 40f).OrderBy(o => o.along).Select(o => o.name + " " + o.along.ToString("0.0") + " " + o.across.ToString("0"));
+        Console.WriteLine("track: " + track.Length + " objects out; ahead: " + string.Join(", ", seen));
+    }
+
+    static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
     static MonoBehaviour LayoutOf(InterfaceController ui, LayoutScreen screen)
     {
@@ -41,22 +60,34 @@ static class Screen
         }
     }
 
-    // Enabled labels with their text, enabled sprites, tweeners last played forward, active placeholder objects.
-    static void Widgets(Transform parent, string indent)
+    // Each enabled label with its text, then the enabled sprites, the tweeners last played forward and the
+    // active placeholder objects, a line each.
+    static void Widgets(Transform layout)
     {
-        foreach (Transform child in parent)
+        var sprites = new List<string>();
+        var tweeners = new List<string>();
+        var objects = new List<string>();
+        foreach (GameObject go in Descendants(layout).Where(go => go.activeSelf))
         {
-            GameObject go = child.gameObject;
-            if (!go.activeSelf) continue;
             UILabel label = go.GetComponent<UILabel>();
             UISprite sprite = go.GetComponent<UISprite>();
             UITweener tweener = go.GetComponent<UITweener>();
-            if (label != null && label.enabled) Console.WriteLine(indent + "label " + go.name + ": " + label.text.Replace("\n", " | "));
-            else if (sprite != null && sprite.enabled) Console.WriteLine(indent + "sprite " + go.name + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00") : ""));
-            else if (tweener != null && tweener.playedForward) Console.WriteLine(indent + "tweener " + go.name);
-            else if (child.childCount == 0 && go.GetComponent<Behaviour>() == null && go.GetComponent<Collider>() == null)
-                Console.WriteLine(indent + "object " + go.name);
-            Widgets(child, indent);
+            if (label != null && label.enabled) Console.WriteLine("  label " + go.name + ": " + label.text.Replace("\n", " | "));
+            else if (sprite != null && sprite.enabled) sprites.Add(go.name + (sprite.fillAmount < 1f ? " " + sprite.fillAmount.ToString("0.00") : ""));
+            else if (tweener != null && tweener.playedForward) tweeners.Add(go.name);
+            else if (go.transform.childCount == 0 && go.GetComponent<Behaviour>() == null && go.GetComponent<Collider>() == null) objects.Add(go.name);
+        }
+        Console.WriteLine("  sprites: " + string.Join(", ", sprites));
+        Console.WriteLine("  tweeners: " + string.Join(", ", tweeners));
+        Console.WriteLine("  objects: " + string.Join(", ", objects));
+    }
+
+    static IEnumerable<GameObject> Descendants(Transform parent)
+    {
+        foreach (Transform child in parent)
+        {
+            yield return child.gameObject;
+            foreach (GameObject go in Descendants(child)) yield return go;
         }
     }
 }

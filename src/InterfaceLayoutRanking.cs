@@ -79,12 +79,12 @@ public class InterfaceLayoutRanking : MonoBehaviour, InterfaceLayoutScreen
 
     public void SetUserCurrentScorePosition (string position, string score)
     {
-        userScorePositionLabel.text = position + "º " + score;
+        userScorePositionLabel.text = (position + "º " + score).Trim ();
     }
 
     public void SetUserCurrentDistancePosition (string position, string distance)
     {
-        userDistancePositionLabel.text = position + "º " + distance;
+        userDistancePositionLabel.text = (position + "º " + distance).Trim ();
     }
 
     private void SetListLine (UILabel label, int position, string entry)
@@ -95,10 +95,17 @@ public class InterfaceLayoutRanking : MonoBehaviour, InterfaceLayoutScreen
 
     public void CreateUser_Response (bool isValid, string message)
     {
+        // On success the lists are asked for again, now that the local scores have been posted.
         if (isValid)
+        {
+            createUserMessageLabel.text = string.Empty;
             createUserPanel.SetActive (false);
+            Singleton<RankingController>.Instance.UpdateRankingList ();
+        }
         else
+        {
             createUserMessageLabel.text = message;
+        }
     }
 
     //

@@ -136,11 +136,18 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            List<Collider> colliders = EngineLoop.Live<Collider>().Where(c => c.enabled).ToList();
+            var boxes = EngineLoop.Live<Collider>().Where(c => c.enabled).Select(c => (c, center: c.WorldCenter, extents: c.WorldExtents)).ToList();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count; j++)
-                    if (Overlap(colliders[i], colliders[j])) now.Add((colliders[i], colliders[j]));
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                {
+                    var a = boxes[i];
+                    var b = boxes[j];
+                    Vector3 d = a.center - b.center;
+                    if (Mathf.Abs(d.x) < a.extents.x + b.extents.x && Mathf.Abs(d.y) < a.extents.y + b.extents.y && Mathf.Abs(d.z) < a.extents.z + b.extents.z
+                        && !Contains(a.c.transform, b.c.transform) && !Contains(b.c.transform, a.c.transform))
+                        now.Add((a.c, b.c));
+                }
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) Send(pair, "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Send(pair, "OnTriggerExit");
             touching = now;
@@ -150,13 +157,6 @@ namespace UnityEngine
         {
             foreach (Component c in pair.Item1.gameObject.components.ToList()) Messages.Call(c, message, pair.Item2);
             foreach (Component c in pair.Item2.gameObject.components.ToList()) Messages.Call(c, message, pair.Item1);
-        }
-
-        static bool Overlap(Collider a, Collider b)
-        {
-            if (Contains(a.transform, b.transform) || Contains(b.transform, a.transform)) return false;
-            Vector3 d = a.WorldCenter - b.WorldCenter, ea = a.WorldExtents, eb = b.WorldExtents;
-            return Mathf.Abs(d.x) < ea.x + eb.x && Mathf.Abs(d.y) < ea.y + eb.y && Mathf.Abs(d.z) < ea.z + eb.z;
         }
 
         static bool Contains(Transform root, Transform t)
