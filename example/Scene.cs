@@ -59,14 +59,14 @@ static class Scene
     {
         Prefab("moeda", PoolType.Coin, "Tag_GameCoin", 0.5f, 1f, 1f);
         Prefab("bola", PoolType.Ball, "Tag_Ball", 0.5f, 1f, 1f);
-        Prefab("barreira_jumpover", PoolType.Barrier_JumpOver, "Tag_GameWall", 0.4f, 0.8f, 4f);
-        Prefab("barreira_slideunder", PoolType.Barrier_SlideUnder, "Tag_GameWallSlide", 2.5f, 2f, 4f);
-        Prefab("barreira_futebol", PoolType.ManWall, "Tag_GameWall", 1f, 2f, 4f);
-        Prefab("barreira_jumpslide", PoolType.Barrier_SlideJump, "Tag_GameWall", 1f, 2f, 4f);
-        Prefab("ambulancia", PoolType.Ambulance, "Tag_GameWall", 1f, 2f, 4f);
-        Prefab("carrinho_maca", PoolType.GolfCart, "Tag_GameWall", 1f, 2f, 4f);
-        Prefab("container", PoolType.Container, "Tag_GameWall", 1f, 2f, 4f);
-        Prefab("container_rampa", PoolType.ContainerRamp, "Tag_GameWall", 1f, 2f, 4f);
+        Prefab("barreira_jumpover", PoolType.Barrier_JumpOver, "Tag_GameWall", 0.4f, 0.8f, 3f);
+        Prefab("barreira_slideunder", PoolType.Barrier_SlideUnder, "Tag_GameWallSlide", 2.5f, 2f, 3f);
+        Prefab("barreira_futebol", PoolType.ManWall, "Tag_GameWall", 1f, 2f, 3f);
+        Prefab("barreira_jumpslide", PoolType.Barrier_SlideJump, "Tag_GameWall", 1f, 2f, 3f);
+        Prefab("ambulancia", PoolType.Ambulance, "Tag_GameWall", 1f, 2f, 3f);
+        Prefab("carrinho_maca", PoolType.GolfCart, "Tag_GameWall", 1f, 2f, 3f);
+        Prefab("container", PoolType.Container, "Tag_GameWall", 1f, 2f, 3f);
+        Prefab("container_rampa", PoolType.ContainerRamp, "Tag_GameWall", 1f, 2f, 3f);
         GameObject particles = Inactive(new GameObject());
         particles.AddComponent<ParticleSystem>();
         Resources.Register("special_blocker_particles", particles);
@@ -97,7 +97,7 @@ static class Scene
     static void Side(CollisionSide side, float x)
     {
         GameObject go = Box(Player, "Side" + side, "Untagged", new Vector3(0f, 1f, 0f), new Vector3(0.8f, 1.6f, 0.8f));
-        go.transform.localPosition = new Vector3(x * 2.5f, 0f, 0f);
+        go.transform.localPosition = new Vector3(x * 2f, 0f, 0f);
         go.AddComponent<SideCollisionProxy>().side = side;
     }
 

@@ -82,19 +82,21 @@ sealed class Game : IDisposable
 
     public static bool IsBarrier(string name) { return !name.StartsWith("Coin") && !name.StartsWith("Ball") && !name.StartsWith("Special"); }
 
-    /// <summary>Plays for up to seconds, 0.1 s a step: moves out of the way of a barrier ahead in its lane and
-    /// toward the first object ahead whose name starts with target. Stops when until holds, or the runner dies.</summary>
+    /// <summary>Plays for up to seconds, 0.1 s a step: moves toward the first object ahead whose name starts with
+    /// target, and out of the way of the other barriers ahead in its lane. Stops when until holds, or the runner dies.</summary>
     public bool Drive(float seconds, string target = null, Func<Game, bool> until = null)
     {
         for (float t = 0f; t < seconds && !Dead; t += 0.1f)
         {
             Do("wait 0.1");
+            if (Environment.GetEnvironmentVariable("TRACE") != null) File.AppendAllText("/tmp/dev/trace.txt", Screen);
             if (until != null && until(this)) return true;
             int lane = Lane;
             var ahead = Ahead.Where(o => o.along > 0f).ToList();
-            var blocked = ahead.Where(o => IsBarrier(o.name) && o.along < 14f).Select(o => lane + (int)Math.Round(o.across / 5f)).ToHashSet();
+            var barriers = ahead.Where(o => IsBarrier(o.name) && (target == null || !o.name.StartsWith(target))).ToList();
+            var blocked = barriers.Where(o => o.along < 14f).Select(o => lane + (int)Math.Round(o.across / 5f)).ToHashSet();
             int want = ahead.Where(o => target != null && o.name.StartsWith(target)).Select(o => Math.Clamp(lane + (int)Math.Round(o.across / 5f), -1, 1)).DefaultIfEmpty(lane).First();
-            bool danger = ahead.Any(o => IsBarrier(o.name) && Math.Abs(o.across) < 3f && o.along < 12f);
+            bool danger = barriers.Any(o => Math.Abs(o.across) < 3f && o.along < 12f);
             int step = want != lane ? Math.Sign(want - lane) : danger ? (lane < 1 && !blocked.Contains(lane + 1) ? 1 : -1) : 0;
             if (step != 0 && lane + step >= -1 && lane + step <= 1 && !blocked.Contains(lane + step)) Do(step < 0 ? "key left" : "key right");
         }
