@@ -29,18 +29,17 @@ static class Screen
         Console.WriteLine();
     }
 
-    // The pooled objects out on the track, and each one within 40 units in front of the runner: how far
+    // The pooled objects and special pickups out on the track, and each one within 40 units in front of the runner: how far
     // ahead and how far to the right.
     static void Ahead(CharController runner)
     {
         Vector3 forward = Quaternion.Euler(0f, 90f * (int)runner.GetCurrentLevelDirection(), 0f) * Vector3.forward;
         Vector3 right = new Vector3(forward.z, 0f, -forward.x);
-        PoolObject[] track = Object.FindObjectsOfType(typeof(PoolObject)).Cast<PoolObject>().ToArray();
-        var seen = track.Select(p => (p.poolType.ToString(), p.transform.position))
-            .Concat(Singleton<LevelPoolController>.Instance.specialPickups.Where(s => s.activeSelf).Select(s => (s.name, s.transform.position)))
-            .Select(o => (name: o.Item1, along: Dot(o.Item2 - runner.transform.position, forward), across: Dot(o.Item2 - runner.transform.position, right)))
+        var track = Object.FindObjectsOfType(typeof(PoolObject)).Cast<PoolObject>().Select(p => (p.poolType.ToString(), p.transform.position))
+            .Concat(Singleton<LevelPoolController>.Instance.specialPickups.Where(s => s.activeSelf).Select(s => (s.name, s.transform.position))).ToList();
+        var seen = track.Select(o => (name: o.Item1, along: Dot(o.Item2 - runner.transform.position, forward), across: Dot(o.Item2 - runner.transform.position, right)))
             .Where(o => o.along > -1f && o.along < 40f).OrderBy(o => o.along).Select(o => o.name + " " + o.along.ToString("0.0") + " " + o.across.ToString("0"));
-        Console.WriteLine("track: " + track.Length + " objects out; ahead: " + string.Join(", ", seen));
+        Console.WriteLine("track: " + track.Count + " objects out; ahead: " + string.Join(", ", seen));
     }
 
     static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }

@@ -44,9 +44,7 @@ public class LevelPoolController : Singleton<LevelPoolController>
         // The run starts at the first corner, so that leg leaves the runner a stretch to speed up.
         float start         = (corner == Vector3.zero && rotation == 0f) ? firstLegEmptyStretch : rowInterval;
 
-        int specialRow = Random.Range (0, 2) == 0 ? Random.Range (1, 6) : -1;
-        int row = 0;
-        for (float distance = start; distance < legLength - legEndMargin; distance += rowInterval, row++)
+        for (float distance = start; distance < legLength - legEndMargin; distance += rowInterval)
         {
             // At most one barrier a row, so that a lane always stays open.
             int barrierLane = Random.Range (0, 2) == 0 ? Random.Range (-1, 2) : 2;
@@ -61,13 +59,18 @@ public class LevelPoolController : Singleton<LevelPoolController>
             }
 
             Vector3 between = corner + forward * (distance + rowInterval / 2f) + right * (Random.Range (-1, 2) * laneSize);
-            if (Random.Range (0, 8) == 0)
+            int extra = Random.Range (0, 8);
+            if (extra == 0)
                 Place (PoolType.Ball, between, rotation);
-            else if (row == specialRow && specialPickups.Length > 0)
+            else if (extra == 1 && specialPickups.Length > 0)
             {
+                // Each pickup is one scene object, so it shows at most once a leg.
                 GameObject pickup = specialPickups[Random.Range (0, specialPickups.Length)];
-                pickup.transform.position = between;
-                pickup.SetActive (true);
+                if (!pickup.activeSelf)
+                {
+                    pickup.transform.position = between;
+                    pickup.SetActive (true);
+                }
             }
         }
     }

@@ -80,11 +80,23 @@ sealed class Game : IDisposable
         }
     }
 
+    /// <summary>How far the runner stands to the right of its lane's line (the loop is 578 by 952).</summary>
+    public float Offset
+    {
+        get
+        {
+            float[] p = Position;
+            string heading = Regex.Match(Screen, @"heading (\w+)").Groups[1].Value;
+            float right = heading == "ForwardZ" ? p[0] : heading == "ForwardX" ? 952f - p[2] : heading == "NegativeZ" ? 578f - p[0] : p[2];
+            return right - 5f * Lane;
+        }
+    }
+
     public static bool IsBarrier(string name) { return !name.StartsWith("Coin") && !name.StartsWith("Ball") && !name.StartsWith("Special"); }
 
-    /// <summary>Plays for up to seconds, 0.1 s a step: moves toward the first object ahead whose name starts with
-    /// target, and out of the way of the other barriers ahead in its lane. Stops when until holds, or the runner dies.</summary>
-    public bool Drive(float seconds, string target = null, Func<Game, bool> until = null)
+    /// <summary>Plays for up to seconds, 0.1 s a step: moves toward the first object ahead that target takes, and
+    /// out of the way of the other barriers ahead in its lane. Stops when until holds, or the runner dies.</summary>
+    public bool Drive(float seconds, Func<string, bool> target = null, Func<Game, bool> until = null)
     {
         for (float t = 0f; t < seconds && !Dead; t += 0.1f)
         {
@@ -92,13 +104,15 @@ sealed class Game : IDisposable
             if (Environment.GetEnvironmentVariable("TRACE") != null) File.AppendAllText("/tmp/dev/trace.txt", Screen);
             if (until != null && until(this)) return true;
             int lane = Lane;
-            var ahead = Ahead.Where(o => o.along > 0f).ToList();
-            var barriers = ahead.Where(o => IsBarrier(o.name) && (target == null || !o.name.StartsWith(target))).ToList();
-            var blocked = barriers.Where(o => o.along < 14f).Select(o => lane + (int)Math.Round(o.across / 5f)).ToHashSet();
-            int want = ahead.Where(o => target != null && o.name.StartsWith(target)).Select(o => Math.Clamp(lane + (int)Math.Round(o.across / 5f), -1, 1)).DefaultIfEmpty(lane).First();
-            bool danger = barriers.Any(o => Math.Abs(o.across) < 3f && o.along < 12f);
-            int step = want != lane ? Math.Sign(want - lane) : danger ? (lane < 1 && !blocked.Contains(lane + 1) ? 1 : -1) : 0;
+            var ahead = Ahead.Where(o => o.along > -1.5f).Select(o => (o.name, o.along, lane: lane + (int)Math.Round((o.across + Offset) / 5f))).ToList();
+            var barriers = ahead.Where(o => IsBarrier(o.name) && (target == null || !target(o.name))).ToList();
+            var blocked = barriers.Where(o => o.along < 14f).Select(o => o.lane).ToHashSet();
+            int want = ahead.Where(o => o.along > 0f && target != null && target(o.name)).Select(o => Math.Clamp(o.lane, -1, 1)).DefaultIfEmpty(lane).First();
+            var danger = barriers.FirstOrDefault(o => o.lane == lane && o.along > 0f && o.along < 12f);
+            int step = want != lane ? Math.Sign(want - lane) : danger.name != null ? (lane < 1 && !blocked.Contains(lane + 1) ? 1 : -1) : 0;
             if (step != 0 && lane + step >= -1 && lane + step <= 1 && !blocked.Contains(lane + step)) Do(step < 0 ? "key left" : "key right");
+            else if (danger.name == "Barrier_JumpOver" && danger.along < 4f) Do("key up");
+            else if (danger.name == "Barrier_SlideUnder" && danger.along < 2.5f) Do("key down");
         }
         return until == null && !Dead;
     }

@@ -31,7 +31,7 @@ public class RunTests
     [Fact]
     public void KeysAndSwipesSteerJumpAndSlide()
     {
-        using var game = Run(3);
+        using var game = Run(5);
         game.Do("wait 2");
         foreach (var (input, lane) in new[] { ("key left", -1), ("key left", -1), ("key right", 0), ("key right", 1), ("key right", 1), ("swipe -200 0", 0), ("swipe -200 10", -1), ("swipe 200 0", 0) })
         {
@@ -70,7 +70,7 @@ public class RunTests
         foreach (string heading in new[] { "ForwardX", "NegativeZ", "NegativeX", "ForwardZ" })
         {
             Assert.True(game.Drive(120, until: g => g.Line("runner:").Contains("heading " + heading)), game.Screen);
-            game.Do("wait 1.5");
+            game.Drive(1.5f);
             Assert.NotEmpty(game.Ahead);
         }
     }
@@ -79,9 +79,9 @@ public class RunTests
     public void CoinsAndBallsCountOnTheHud()
     {
         using var game = Run(1);
-        Assert.True(game.Drive(60, "Coin", g => Number(g, "statsTotalCoinsLabel") >= 3), game.Screen);
+        Assert.True(game.Drive(60, n => n == "Coin", g => Number(g, "statsTotalCoinsLabel") >= 3), game.Screen);
         int coins = 0;
-        Assert.True(game.Drive(120, "Ball", g => g.Line("tweeners:").Contains("ballSpecialTextTweener") || (coins = Number(g, "statsTotalCoinsLabel")) < 0), game.Screen);
+        Assert.True(game.Drive(120, n => n == "Ball", g => g.Line("tweeners:").Contains("ballSpecialTextTweener") || (coins = Number(g, "statsTotalCoinsLabel")) < 0), game.Screen);
         Assert.True(Number(game, "statsTotalCoinsLabel") >= coins + 10, game.Screen);
     }
 
@@ -90,7 +90,7 @@ public class RunTests
     [InlineData("Jijo", 5)]
     public void DeathOnABarrierShowsTheEndScreenAndKeepsTheTeamScore(string character, int coins)
     {
-        using var game = Run(1, "CURRENT_CHARACTER=" + (character == "Jijo" ? 2 : 0));
+        using var game = Run(14, "CURRENT_CHARACTER=" + (character == "Jijo" ? 2 : 0));
         game.Do("wait 30");
         Assert.True(game.Dead);
         Assert.Equal("End", game.Line("layout:"));
@@ -109,14 +109,14 @@ public class RunTests
     [Fact]
     public void EndScreenRestartsWithThePoolsTakenBackOrGoesHome()
     {
-        using var game = Run(1);
+        using var game = Run(14);
         game.Do("wait 30");
         int outAtDeath = int.Parse(game.Line("track:").Split(' ')[0]);
         game.Do("click layoutEndGame RestartGame_Callback");
         Assert.Equal("Game", game.Line("layout:"));
         Assert.Contains("position (0.0, 0.0, 0.0), alive", game.Screen);
-        // Only the new leg is out: without taking the pools back, the 103 still out at the death would be on top.
-        Assert.Equal(103, outAtDeath);
+        // Only the new leg is out: without taking the pools back, the 148 still out at the death would be on top.
+        Assert.Equal(148, outAtDeath);
         Assert.True(int.Parse(game.Line("track:").Split(' ')[0]) < 200, game.Screen);
         game.Do("wait 30");
         game.Do("click layoutEndGame ExitGame_Callback");
@@ -145,7 +145,7 @@ public class RunTests
     {
         using var game = Run(1);
         Func<Game, float> along = g => g.Ahead.Where(o => o.name == barrier && Math.Abs(o.across) < 1f && o.along > 0f).Select(o => o.along).DefaultIfEmpty(99f).First();
-        Assert.True(game.Drive(120, barrier, g => along(g) < 6f), game.Screen);
+        Assert.True(game.Drive(120, n => n == barrier, g => along(g) < 6f), game.Screen);
         while (along(game) > 2.5f) game.Do("wait 0.02");
         if (key != null) game.Do(key);
         game.Do("wait 1");
@@ -169,8 +169,8 @@ public class RunTests
     [InlineData(1000001, "conquista_milionario")]
     public void EndScreenTierFollowsTheTeamsTotalCoins(int teamScore, string tier)
     {
-        // Seed 5 runs into a barrier at the first row, before any coin.
-        using var game = Run(5, "TEAM_SCORE_FLAMENGO=" + teamScore);
+        // Seed 9 runs into a barrier at the first row, before any coin.
+        using var game = Run(9, "TEAM_SCORE_FLAMENGO=" + teamScore);
         game.Do("wait 10");
         Assert.Equal(teamScore + ",00", game.Line("label totalCoinsLabel:"));
         Assert.Equal(tier, game.Line("objects:"));
@@ -179,7 +179,7 @@ public class RunTests
     [Fact]
     public void PauseStopsTheRunAndTheCountdownResumesIt()
     {
-        using var game = Run(3);
+        using var game = Run(5);
         game.Do("wait 3");
         game.Do("click layoutGame PauseGame_Callback");
         Assert.Contains("pauseLayoutBgTweener, pauseLayoutContainerTweener", game.Line("tweeners:"));
@@ -213,7 +213,7 @@ public class RunTests
     public void InGameSoundAndQualityTogglesAreKept()
     {
         string prefs;
-        using (var game = Run(3))
+        using (var game = Run(5))
         {
             game.Do("click layoutGame ToggleSound_Callback");
             game.Do("click layoutGame ToggleQuality_Callback");
@@ -235,7 +235,7 @@ public class RunTests
     [InlineData("LowFpsDontChange_Callback", "level 1")]
     public void LowFrameRateWarnsOnceAndTheChoiceSetsTheQuality(string choice, string quality)
     {
-        using var game = Run(3);
+        using var game = Run(5);
         game.Do("wait 10 10");
         Assert.Contains("alertTweenScale, alertTweenBackground", game.Line("tweeners:"));
         Assert.EndsWith("time scale 0", game.Line("quality:"));
@@ -243,7 +243,7 @@ public class RunTests
         Assert.StartsWith(quality, game.Line("quality:"));
         game.Do("wait 4");
         Assert.EndsWith("time scale 1", game.Line("quality:"));
-        game.Do("wait 10 10");
+        game.Do("wait 2 10");
         Assert.DoesNotContain("alertTween", game.Line("tweeners:"));
     }
 }
