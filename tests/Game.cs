@@ -101,7 +101,6 @@ sealed class Game : IDisposable
         for (float t = 0f; t < seconds && !Dead; t += 0.1f)
         {
             Do("wait 0.1");
-            if (Environment.GetEnvironmentVariable("TRACE") != null) File.AppendAllText("/tmp/dev/trace.txt", Screen);
             if (until != null && until(this)) return true;
             int lane = Lane;
             var ahead = Ahead.Where(o => o.along > -1.5f).Select(o => (o.name, o.along, lane: lane + (int)Math.Round((o.across + Offset) / 5f))).ToList();
