@@ -80,6 +80,7 @@ static class Scene
     {
         GameObject prefab = Box(null, name, tag, new Vector3(0f, centerY, 0f), new Vector3(width, height, 1f));
         prefab.AddComponent<PoolObject>().poolType = type;
+        if (type == PoolType.Coin) prefab.AddComponent<CoinAnimationController>();
         Resources.Register(name, Inactive(prefab));
     }
 

@@ -18,7 +18,7 @@ sealed class Game : IDisposable
 
     public Game(int seed = 1, string ranking = null, string prefs = null, params string[] prefLines)
     {
-        Prefs = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        Prefs = prefs ?? Path.Combine(Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "prefs")).FullName, Guid.NewGuid() + ".txt");
         if (prefs == null) File.WriteAllLines(Prefs, prefLines);
         process = Start("example.dll", $"--prefs \"{Prefs}\" --seed {seed}" + (ranking == null ? "" : " --ranking " + ranking));
         Screen = Read();
