@@ -1,7 +1,6 @@
 // The start: does the engine's part. Builds the scene, runs the frame loop, reads one command a line on
 // standard input and prints the screen after each one.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -32,17 +31,17 @@ static class Program
         while (!Application.hasQuit && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            if (words.Length == 0) continue;
             if (words[0] == "quit") break;
             Console.WriteLine("> " + line.Trim());
-            try { Run(words, line); }
+            try { Run(words); }
             catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
             Screen.Print();
         }
         return 0;
     }
 
-    static void Run(string[] words, string line)
+    static void Run(string[] words)
     {
         switch (words[0])
         {
@@ -68,7 +67,7 @@ static class Program
                 Click(Find(words[1]), words[2], words.Length > 3 ? words[3] : null);
                 break;
             case "type":
-                Find(words[1]).GetComponent<UIInput>().value = words.Length > 2 ? line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length + 1) : string.Empty;
+                Find(words[1]).GetComponent<UIInput>().value = string.Join(" ", words.Skip(2));
                 break;
             case "show":
                 break;

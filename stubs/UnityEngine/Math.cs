@@ -155,8 +155,7 @@ namespace UnityEngine
 
         public static int seed { set { random = new System.Random(value); } }
 
-        // The upper bound is exclusive for whole numbers and inclusive for floats, as in the engine.
+        // The upper bound is exclusive, as in the engine.
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 }

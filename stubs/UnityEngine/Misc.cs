@@ -34,7 +34,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { values[key] = value; Save(); }
         public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
-        public static void Save()
+        static void Save()
         {
             if (path != null) File.WriteAllLines(path, values.Select(p => p.Key + "=" + p.Value));
         }
@@ -110,9 +110,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { playedAtPoint.Add(clip.name); }
     }
 
