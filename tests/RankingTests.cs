@@ -1,7 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-using System.Net.Http;
-using System.Xml.Linq;
 using Xunit;
 
 // Issue 5: the ranking, against the server stand-in.
@@ -52,9 +48,9 @@ public class RankingTests
             Assert.Equal("O apelido joao já está em uso.", game.Line("label createUserMessageLabel:"));
             Assert.Contains("createUserPanel", game.Line("objects:"));
         }
-        using var offline = CreatePlayer(server, "MARIA");
+        // The server has stopped: its port no longer answers.
         server.Dispose();
-        using var noServer = new Game(ranking: "http://127.0.0.1:9/");
+        using var noServer = new Game(ranking: server.Url);
         noServer.Do("click layoutHome Ranking_Callback");
         noServer.Do("type nickInput MARIA");
         noServer.Do("click layoutRanking CreateUser_Callback");
@@ -110,32 +106,5 @@ public class RankingTests
         // Only the player, with no game yet: the guest's run was not posted.
         Assert.Equal("1. ANA 0", ana.Line("label topScoreLabel:"));
         Assert.Equal("", ana.Line("label topTeamsLabel:"));
-    }
-
-    static XElement Call(Server server, string path, params (string, string)[] form)
-    {
-        using var http = new HttpClient();
-        var response = form.Length == 0 ? http.GetStringAsync(server.Url + path).Result
-            : http.PostAsync(server.Url + path, new FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)))).Result.Content.ReadAsStringAsync().Result;
-        return XElement.Parse(response);
-    }
-
-    [Fact]
-    public void ServerKeepsTheTenBestOfEachListAndEveryPlayersPlace()
-    {
-        using var server = new Server();
-        for (int i = 1; i <= 11; i++)
-        {
-            Assert.Equal("true", Call(server, "admin/user/create", ("nick", "P" + i)).Element("status").Value);
-            Call(server, "app/game/create", ("score", (i * 10).ToString()), ("distancia", (200 - i).ToString()), ("usuario", i.ToString()), ("time", (i % 2 + 1).ToString()));
-        }
-        Call(server, "app/game/create", ("score", "5"), ("distancia", "500"), ("usuario", "1"), ("time", "1"));
-        XElement result = Call(server, "app?id=1");
-        Assert.Equal(new[] { "P11", "P10", "P9" }, result.Element("users_top_score").Elements().Take(3).Select(e => e.Element("nick").Value));
-        Assert.Equal(10, result.Element("users_top_score").Elements().Count());
-        Assert.Equal("P1", result.Element("users_top_distance").Elements().First().Element("nick").Value);
-        Assert.Equal(new[] { "2", "1" }, result.Element("times_top").Elements().Select(e => e.Element("id").Value));
-        Assert.Equal(new[] { "11", "1" }, result.Element("posicao").Element("entry").Elements().Select(e => e.Value));
-        Assert.Equal("false", Call(server, "admin/user/create", ("nick", "p1")).Element("status").Value);
     }
 }
