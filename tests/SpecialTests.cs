@@ -52,6 +52,8 @@ public class SpecialTests
         Assert.True(game.Drive(8, Game.IsBarrier, g => !FirstBar(g)), game.Screen);
         Assert.False(game.Dead, game.Screen);
         Assert.True(Fill(game) > 0.1f, game.Screen);
+        // The barrier went with the shield.
+        Assert.DoesNotContain(game.Ahead, o => Game.IsBarrier(o.name) && Math.Abs(o.across) < 2f && o.along < 2f);
     }
 
     [Fact]
