@@ -192,9 +192,9 @@ public class CharController : Singleton<CharController> {
 	}
 	
 	public IEnumerator MoveBack(Vector3 position) {
-		transform.position = Vector3.Lerp(transform.position, position, Time.deltaTime * 2f);
 		bool complete = false;
 		while (!complete) {
+			transform.position = Vector3.Lerp(transform.position, position, Time.deltaTime * 2f);
 			if (Vector3.Distance(transform.position, position) < 0.5f) {
 				complete = true;
 			}
@@ -651,7 +651,7 @@ public class CharController : Singleton<CharController> {
 				Singleton<AudioController>.Instance.PlayGameAudio(GameAudioClip.Colisao, transform.position);
 			}
 			if (currentLane == Lane.Middle) {
-				if (!checkSideCollision && isGrounded) {
+				if (!checkSideCollision && isGrounded && side == CollisionSide.Right) {
 					currentLane = Lane.Left;
 					checkSideCollision = true;
 					collisionSide = side;

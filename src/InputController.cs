@@ -73,6 +73,7 @@ public class InputController : Singleton<InputController>
             if (myTouch.phase == TouchPhase.Began)
             {
                 firstPressPos = new Vector2(myTouch.position.x, myTouch.position.y);
+                isTouching = true;
                 swipeLock = false;
             }
 
@@ -116,6 +117,7 @@ public class InputController : Singleton<InputController>
             // Lifting the finger unlocks, so the next swipe needs a new touch.
             if(myTouch.phase == TouchPhase.Ended)
             {
+                isTouching = false;
                 swipeLock = false;
             }
         }

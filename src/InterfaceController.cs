@@ -39,6 +39,7 @@ public class InterfaceController : Singleton<InterfaceController>
             layoutScreen.AnimateExit ();
 
         layoutScreen = null;
+        currentLayout = LayoutScreen.Null;
     }
 
     // Shows a desired interface layout

@@ -321,8 +321,8 @@ public class InterfaceLayoutGame : MonoBehaviour, InterfaceLayoutScreen
 	}
 	
 	public void ExitApplication_Callback() {
-		// Freezes game time under the quit dialog. Cancelling only hides the dialog and does not
-		// restore the time scale.
+		// Freezes game time under the quit dialog. Cancelling during play resumes it through the
+		// countdown; from the pause menu the game stays paused.
 		Time.timeScale = 0;
 		exitTweenScale.enabled = true;
 		exitTweenScale.PlayForward();
@@ -333,6 +333,8 @@ public class InterfaceLayoutGame : MonoBehaviour, InterfaceLayoutScreen
 	public void CancelExitApplication_Callback() {
 		exitTweenScale.PlayReverse();
 		exitTweenBackground.PlayReverse();
+		if (!isPaused)
+			StartCountdown();
 	}
 	
 	public void ExitGame() {
@@ -389,6 +391,7 @@ public class InterfaceLayoutGame : MonoBehaviour, InterfaceLayoutScreen
 	/// </summary>
 	public void StartCountdown() {
 		countdownSeconds = 3;
+		countdownReverse = false;
 		countdownLabel.text = countdownSeconds.ToString();
 		
 		countdownTweener.enabled = true;

@@ -6,7 +6,7 @@ public class PoolObject : MonoBehaviour {
 
     public Transform target;
 
-    bool isSpawned;
+    public bool isSpawned;
 
     void Awake() {
         this.target = null;

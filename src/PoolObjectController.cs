@@ -116,7 +116,7 @@ public class PoolObjectController {
 
     public void Despawn(GameObject go) {
         PoolObject po = go.GetComponent<PoolObject>();
-        if (po == null || po.poolType != this.poolType)
+        if (po == null || po.poolType != this.poolType || !po.isSpawned)
             return;
         
         po.OnDespawn();

@@ -62,6 +62,11 @@ public class RankingController : Singleton<RankingController> {
 
         Debug.Log(www.text);
 
+        if (!String.IsNullOrEmpty(www.error)) {
+            Singleton<InterfaceController>.Instance.layoutHome.ShowInternetWarning();
+            yield break;
+        }
+
         XDocument rootDoc = XDocument.Parse(www.text.Replace("xsi:", string.Empty));
 
         InterfaceLayoutRanking rankingLayout = Singleton<InterfaceController>.Instance.layoutRanking;
@@ -210,6 +215,13 @@ public class RankingController : Singleton<RankingController> {
         
         if (teamScore > 0) {
             form = RetornaFormTime(teamScore, currentDistance, Team.ABC);
+            www = new WWW(url, form);
+            yield return www;
+        }
+        
+        teamScore = Singleton<CharacterTeamController>.Instance.GetTeamScore(Team.Amarelo);
+        if (teamScore > 0) {
+            form = RetornaFormTime(teamScore, currentDistance, Team.Amarelo);
             www = new WWW(url, form);
             yield return www;
         }

@@ -49,6 +49,7 @@ public class ScoreController : Singleton<ScoreController> {
         if (Singleton<CharacterTeamController>.Instance.GetCurrentCharacter() == Character.Badu) {
             float bonus = currentCoinTotal * 0.2f;
             currentCoinTotal += (int)bonus;
+            totalCoins += (int)bonus;
         }
 
         Singleton<CharacterTeamController>.Instance.AddCurrentTeamScore(currentCoinTotal);

@@ -42,7 +42,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour { // Put class
         }
     }
 
-    public void OnDestroy() {
+    public void OnApplicationQuit() {
         applicationIsQuitting = true;
     }
 }

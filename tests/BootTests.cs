@@ -49,6 +49,10 @@ public class BootTests
         Assert.Equal("backgroundTweener, unlockContainerTweener", game.Line("tweeners:"));
         game.Do("click layoutUnlock Back_Callback");
         Assert.Equal("Home", game.Line("layout:"));
+        // A hidden layout can be shown again.
+        game.Do("click InterfaceController HideCurrentLayout");
+        game.Do("click InterfaceController ShowLayout Home");
+        Assert.Equal("backgroundTweener, homeContainerTweener", game.Line("tweeners:"));
     }
 
     [Fact]

@@ -18,19 +18,19 @@ public class RankingTests
     {
         using var server = new Server();
         string prefs;
-        using (var game = CreatePlayer(server, "JOAO", 1, "CURRENT_TEAM=11", "TEAM_SCORE_FLAMENGO=120", "TEAM_SCORE_ABC=30", "TEAM_DISTANCE_FLAMENGO=300"))
+        using (var game = CreatePlayer(server, "JOAO", 1, "CURRENT_TEAM=11", "TEAM_SCORE_FLAMENGO=120", "TEAM_SCORE_ABC=30", "TEAM_SCORE_AMARELO=20", "TEAM_DISTANCE_FLAMENGO=300"))
         {
             Assert.DoesNotContain("createUserPanel", game.Line("objects:"));
-            Assert.Equal("1. JOAO 150", game.Line("label topScoreLabel:"));
+            Assert.Equal("1. JOAO 170", game.Line("label topScoreLabel:"));
             Assert.Equal("1. JOAO 300m", game.Line("label topDistanceLabel:"));
-            Assert.Equal("1. Flamengo 120 | 2. ABC 30", game.Line("label topTeamsLabel:"));
+            Assert.Equal("1. Flamengo 120 | 2. ABC 30 | 3. Amarelo 20", game.Line("label topTeamsLabel:"));
             prefs = game.Prefs;
         }
         using var again = new Game(prefs: prefs, ranking: server.Url);
         again.Do("click layoutHome Ranking_Callback");
         again.Do("wait 0.1");
         Assert.DoesNotContain("createUserPanel", again.Line("objects:"));
-        Assert.Equal("1. JOAO 150", again.Line("label topScoreLabel:"));
+        Assert.Equal("1. JOAO 170", again.Line("label topScoreLabel:"));
     }
 
     [Fact]

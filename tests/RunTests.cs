@@ -95,9 +95,9 @@ public class RunTests
         Assert.True(game.Dead);
         Assert.Equal("End", game.Line("layout:"));
         game.Do("wait 5");
-        // Five coins picked up; Badu gets 20% more, which the total shown does not count yet.
+        // Five coins picked up; Badu gets 20% more, in the run's coins and in the total.
         Assert.Equal(coins, Number(game, "scoreCoinsLabel"));
-        Assert.Equal("5,00", game.Line("label totalCoinsLabel:"));
+        Assert.Equal(coins + ",00", game.Line("label totalCoinsLabel:"));
         Assert.Equal(9, Number(game, "scoreDistanceLabel"));
         Assert.Equal("conquista_1sandalha", game.Line("objects:"));
         Assert.Contains(game.Line("label dicasTextoLabel:"), File.ReadAllText("Resources/dicas.xml"));
@@ -125,11 +125,13 @@ public class RunTests
         Assert.StartsWith("0 objects out", game.Line("track:"));
     }
 
-    [Fact]
-    public void StrafingIntoABarrierInTheNextLaneBumpsTheRunnerBack()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    public void StrafingIntoABarrierInTheNextLaneBumpsTheRunnerBack(int from)
     {
         using var game = Run(1);
-        Func<Game, (string name, float along, float across)> beside = g => g.Ahead.FirstOrDefault(o => Game.IsBarrier(o.name) && o.name != "Barrier_SlideUnder"
+        Func<Game, (string name, float along, float across)> beside = g => g.Ahead.FirstOrDefault(o => Game.IsBarrier(o.name) && o.name != "Barrier_SlideUnder" && g.Lane == from
             && Math.Abs(Math.Abs(o.across) - 5f) < 1f && Math.Abs(g.Lane + Math.Sign(o.across)) <= 1 && o.along > 0f && o.along < 6f);
         Assert.True(game.Drive(120, until: g => beside(g).name != null), game.Screen);
         while (beside(game).along > 1.3f) game.Do("wait 0.02");
@@ -197,11 +199,20 @@ public class RunTests
         Assert.True(game.Position[2] > z, game.Screen);
         Assert.DoesNotContain("pauseLayout", game.Line("tweeners:"));
 
+        // The quit dialog cancelled during play counts down and goes on; from the pause menu it stays paused.
+        game.Do("click layoutGame ExitApplication_Callback");
+        game.Do("click layoutGame CancelExitApplication_Callback");
+        z = game.Position[2];
+        game.Do("wait 4");
+        Assert.True(game.Position[2] > z, game.Screen);
         game.Do("click layoutGame PauseGame_Callback");
         game.Do("click layoutGame ExitApplication_Callback");
         Assert.Contains("exitTweenScale, exitTweenBackground", game.Line("tweeners:"));
         game.Do("click layoutGame CancelExitApplication_Callback");
         Assert.DoesNotContain("exitTween", game.Line("tweeners:"));
+        z = game.Position[2];
+        game.Do("wait 4");
+        Assert.Equal(z, game.Position[2]);
         game.Do("click layoutGame ExitGame_Callback");
         Assert.Equal("Home", game.Line("layout:"));
         game.Do("click layoutHome StartGame_Callback");
